@@ -555,6 +555,8 @@ namespace obveza
 				DataSet _ds = new DataSet();
 				_da.Fill(_ds, procGridName);
 				_mySqlConnection.Close();
+				// Unbound first: Mono's grid throws when a bound DataSet is replaced by another.
+				dataGrid.DataSource = null;
 				dataGrid.DataSource = _ds;
 				dataGrid.DataMember = procGridName;
 				// Only the first table of the filled DataSet is counted. On an OleDbException, the
@@ -1101,6 +1103,14 @@ namespace obveza
 		#endregion WINFORM
 		private void dataGrid_CellContentClick(object sender, DataGridViewCellEventArgs e)
 		{
+			// Mono raises no CurrentCellDirtyStateChanged, so a checkbox click is also committed and
+			// counted here.
+			if (e.ColumnIndex == 0)
+			{
+				dataGrid.CommitEdit(DataGridViewDataErrorContexts.Commit);
+				CheckSelectedCount();
+				StateOfToolButton();
+			}
 		}
 	}
 }

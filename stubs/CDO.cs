@@ -76,9 +76,10 @@ namespace CDO
 		}
 
 		/// <summary>
-		/// Delivers to the SMTP server set in the configuration. Header fields (urn:schemas:mailheader:)
-		/// of the configuration and of the message go into the mail as headers. Sender is a display
-		/// name here, not a mailbox, so it is not sent.
+		/// Delivers to the SMTP server set in the configuration. The message's header fields
+		/// (urn:schemas:mailheader:) go into the mail as headers, and the importance set in the
+		/// configuration is the mail's priority. Sender is a display name here, not a mailbox, so it
+		/// is not sent.
 		/// </summary>
 		public void Send()
 		{
@@ -101,9 +102,13 @@ namespace CDO
 				{
 					_mail.Headers["Organization"] = Organization;
 				}
-				foreach (KeyValuePair<string, Field> _field in _config.Concat(Fields).Where(f => f.Key.StartsWith(MailHeader)))
+				foreach (KeyValuePair<string, Field> _field in Fields.Where(f => f.Key.StartsWith(MailHeader)))
 				{
 					_mail.Headers[_field.Key.Substring(MailHeader.Length)] = Convert.ToString(_field.Value.Value);
+				}
+				if (_config.Text("urn:schemas:httpmail:importance") != "")
+				{
+					_mail.Priority = (MailPriority)Enum.Parse(typeof(MailPriority), _config.Text("urn:schemas:httpmail:importance"));
 				}
 				foreach (string _file in attachments)
 				{

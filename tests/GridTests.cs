@@ -24,9 +24,9 @@ namespace obveza.Tests
 			Assert.Equal("4", run.Setting("dy"));
 
 			run = new Run(launches: 1);
-			Assert.Equal(0, run.Mono("obveza.exe"));
+			Assert.True(run.Ends("obveza.exe"));
 			Assert.Equal("0", run.Setting("dy"));
-			Assert.Equal(0, new Run(launches: null).Mono("obveza.exe"));
+			Assert.True(new Run(launches: null).Ends("obveza.exe"));
 		}
 
 		[Fact]

@@ -69,19 +69,20 @@ namespace obveza.Tests
 		}
 
 		/// <summary>
-		/// Starts an exe of this build under Mono in the run folder and waits for it to end.
+		/// Starts an exe of this build under Mono in the run folder; true when it ends by itself.
+		/// (Its exit code is left aside: Mono's finalizers may fail after Environment.Exit.)
 		/// </summary>
-		public int Mono(string exe, string args = "")
+		public bool Ends(string exe)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\" " + args) { WorkingDirectory = Dir, UseShellExecute = false };
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\"") { WorkingDirectory = Dir, UseShellExecute = false };
 			using (Process p = Process.Start(start))
 			{
-				if (!p.WaitForExit(60000))
+				if (!p.WaitForExit(30000))
 				{
 					p.Kill();
-					return -1;
+					return false;
 				}
-				return p.ExitCode;
+				return true;
 			}
 		}
 	}

@@ -10,15 +10,15 @@ namespace obveza.Tests
 	{
 		/// <summary>
 		/// The child process of the mail counter's test: the first row's button sends its mail, as
-		/// a click does; 2 means the program went on after the send.
+		/// a click does, and the program goes on unless the send ends it.
 		/// </summary>
-		public static int Main()
+		public static void Main()
 		{
 			MainForm form = new MainForm();
 			form.Show();
 			Set(form, "Allegati", "");
 			form.Get<DataGridView>("dataGrid").Raise("OnCellClick", new DataGridViewCellEventArgs(1, 0));
-			return 2;
+			Application.Run(form);
 		}
 
 		/// <summary>
@@ -128,7 +128,7 @@ namespace obveza.Tests
 				Assert.Equal("2", run.Setting("ma"));
 
 				run.Sql("UPDATE lov SET valore = '1' WHERE nome = 'ma'");
-				Assert.Equal(0, run.Mono("obveza.Tests.exe"));
+				Assert.True(run.Ends("obveza.Tests.exe"));
 				Assert.Equal(2, smtp.Mails().Length);
 				Assert.Equal("0", run.Setting("ma"));
 			}

@@ -105,11 +105,23 @@ namespace obveza.Tests
 			dir = Path.Combine(run.Dir, "mail");
 			server = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-m aiosmtpd -n -l 127.0.0.1:" + port + " -c aiosmtpd.handlers.Mailbox " + dir) { UseShellExecute = false });
 			run.Sql("UPDATE lov SET valore = ? WHERE nome = 'MailPort'", port.ToString());
-			for (int i = 0; i < 100 && !Directory.Exists(Path.Combine(dir, "new")); i++)
+			for (int i = 0; i < 100 && !Listening(port); i++)
 			{
 				System.Threading.Thread.Sleep(100);
 			}
-			System.Threading.Thread.Sleep(300);
+		}
+
+		private static bool Listening(int port)
+		{
+			try
+			{
+				new TcpClient("127.0.0.1", port).Close();
+				return true;
+			}
+			catch (SocketException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>

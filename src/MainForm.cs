@@ -336,7 +336,7 @@ namespace obveza
 		{
 		}
 
-		public void SendMail(CDO.Message message)
+		public bool SendMail(CDO.Message message)
 		{
 			try
 			{
@@ -349,10 +349,12 @@ namespace obveza
 				{
 					System.Environment.Exit(0);
 				}
+				return true;
 			}
 			catch (System.Exception e)
 			{
 				MessageBox.Show(e.Message);
+				return false;
 			}
 		}
 
@@ -493,10 +495,8 @@ namespace obveza
 					_objMail.AddAttachment(allegato, null, null);
 				}
 
-				// SendMail catches its own exceptions. Reaching the next line means no exception
-				// escaped here, not that the message left.
-				SendMail(_objMail);
-				_status = true;
+				// SendMail catches its own exceptions and tells whether the message left.
+				_status = SendMail(_objMail);
 				_cell.ReadOnly = !_cell.ReadOnly;
 			}
 			catch (System.Exception e)
@@ -778,6 +778,7 @@ namespace obveza
 			}
 
 			int _progressIdx = 1;
+			bool _allSent = true;
 			Cursor.Current = Cursors.WaitCursor;
 			this.toolPBar.ToolTipText = "Preparo la procedura di invio email...";
 			this.toolMessage.ToolTipText = this.toolPBar.ToolTipText;
@@ -790,19 +791,23 @@ namespace obveza
 				// This lets the form repaint and update the status text between sends.
 				Application.DoEvents();
 				DataGridViewCheckBoxCell itemChk = item.Cells[0] as DataGridViewCheckBoxCell;
-				// Every row is reset to white. Only the rows processed in this run turn green.
+				// Every row is reset to white. Only the rows sent in this run turn green.
 				itemChk.Style = new DataGridViewCellStyle { BackColor = Color.White };
 				if (itemChk.Value != null && itemChk.Value.Equals(true))
 				{
 					this.toolPBar.ToolTipText = "[" + _progressIdx.ToString() + "] Invio Email a " + item.Cells[3].Value.ToString() + " in corso...";
 					this.toolMessage.Text = this.toolPBar.ToolTipText;
-					CompileMail(item.Cells[0].RowIndex);
+					bool _sent = CompileMail(item.Cells[0].RowIndex);
 					this.toolPBar.Value = _progressIdx;
 					_progressIdx = _progressIdx + 1;
-					itemChk.Style = new DataGridViewCellStyle { BackColor = Color.LightGreen };
+					if (_sent)
+					{
+						itemChk.Style = new DataGridViewCellStyle { BackColor = Color.LightGreen };
+					}
+					_allSent = _allSent && _sent;
 				}
 			}
-			this.toolMessage.Text = "Operazione completata con successo!";
+			this.toolMessage.Text = _allSent ? "Operazione completata con successo!" : "Operazione completata con errori!";
 			Cursor.Current = Cursors.Default;
 		}
 

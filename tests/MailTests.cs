@@ -113,6 +113,12 @@ namespace obveza.Tests
 				Assert.Equal(new[] { "LightGreen", "White", "LightGreen" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Style.BackColor.Name));
 				Assert.Equal(2, form.Get<ToolStripProgressBar>("toolPBar").Value);
 				Assert.Equal("Operazione completata con successo!", form.Get<ToolStripStatusLabel>("toolMessage").Text);
+
+				run.Sql("UPDATE lov SET valore = '1' WHERE nome = 'MailPort'");
+				grid.ClickCell(0, 2);
+				Assert.NotNull(Ui.Answer(DialogResult.OK, () => form.Get<ToolStripButton>("toolSendmail").PerformClick()));
+				Assert.Equal("White", grid.Rows[0].Cells[0].Style.BackColor.Name);
+				Assert.Equal("Operazione completata con errori!", form.Get<ToolStripStatusLabel>("toolMessage").Text);
 			}
 		}
 

@@ -171,11 +171,13 @@ namespace obveza
 		{
 			try
 			{
-				System.Drawing.Image _fromFile = System.Drawing.Image.FromFile(_fileImage);
-				System.Drawing.Size _newSize = GetThumbnailSize(_fromFile);
+				using (System.Drawing.Image _fromFile = System.Drawing.Image.FromFile(_fileImage))
+				{
+					System.Drawing.Size _newSize = GetThumbnailSize(_fromFile);
 
-				System.Drawing.Image img = _fromFile.GetThumbnailImage(_newSize.Width, _newSize.Height, null, System.IntPtr.Zero);
-				return img;
+					System.Drawing.Image img = _fromFile.GetThumbnailImage(_newSize.Width, _newSize.Height, null, System.IntPtr.Zero);
+					return img;
+				}
 			}
 			catch (System.Exception e)
 			{
@@ -189,19 +191,21 @@ namespace obveza
 			int _ok = 0;
 			try
 			{
-				System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString);
-				_mySqlConnection.Open();
-				System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
-				_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
-				_myCmd.CommandText = procSLovName;
-				// OleDb binds parameters by position, not by name, so these four must stay in the
-				// order the stored procedure declares them.
-				_myCmd.Parameters.AddWithValue("@valore", _valore);
-				_myCmd.Parameters.AddWithValue("@ambito", _ambito);
-				_myCmd.Parameters.AddWithValue("@categoria", _categoria);
-				_myCmd.Parameters.AddWithValue("@nome", _nome);
-				_ok = _myCmd.ExecuteNonQuery();
-				_mySqlConnection.Close();
+				using (System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString))
+				{
+					_mySqlConnection.Open();
+					System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
+					_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
+					_myCmd.CommandText = procSLovName;
+					// OleDb binds parameters by position, not by name, so these four must stay in the
+					// order the stored procedure declares them.
+					_myCmd.Parameters.AddWithValue("@valore", _valore);
+					_myCmd.Parameters.AddWithValue("@ambito", _ambito);
+					_myCmd.Parameters.AddWithValue("@categoria", _categoria);
+					_myCmd.Parameters.AddWithValue("@nome", _nome);
+					_ok = _myCmd.ExecuteNonQuery();
+					_mySqlConnection.Close();
+				}
 			}
 			catch (System.Exception e)
 			{
@@ -225,31 +229,33 @@ namespace obveza
 			string _valore = "";
 			try
 			{
-				System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString);
-				System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
-				_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
-				_myCmd.CommandText = procGLovName;
-				_myCmd.Parameters.AddWithValue("@ambito", _ambito);
-				_myCmd.Parameters.AddWithValue("@categoria", _categoria);
-				_myCmd.Parameters.AddWithValue("@nome", _nome);
-
-				_mySqlConnection.Open();
-				using (System.Data.OleDb.OleDbDataReader _myReader = _myCmd.ExecuteReader())
+				using (System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString))
 				{
-					if (_myReader.HasRows)
+					System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
+					_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
+					_myCmd.CommandText = procGLovName;
+					_myCmd.Parameters.AddWithValue("@ambito", _ambito);
+					_myCmd.Parameters.AddWithValue("@categoria", _categoria);
+					_myCmd.Parameters.AddWithValue("@nome", _nome);
+
+					_mySqlConnection.Open();
+					using (System.Data.OleDb.OleDbDataReader _myReader = _myCmd.ExecuteReader())
 					{
-						_myReader.Read();
-						// Only the first returned row is read, and the value comes from its fifth
-						// column. No rows gives "0". An exception leaves the result empty, and
-						// Convert.ToInt32 on an empty string throws FormatException.
-						_valore = _myReader.GetString(4);
+						if (_myReader.HasRows)
+						{
+							_myReader.Read();
+							// Only the first returned row is read, and the value comes from its fifth
+							// column. No rows gives "0". An exception leaves the result empty, and
+							// Convert.ToInt32 on an empty string throws FormatException.
+							_valore = _myReader.GetString(4);
+						}
+						else
+						{
+							_valore = "0";
+						}
 					}
-					else
-					{
-						_valore = "0";
-					}
+					_mySqlConnection.Close();
 				}
-				_mySqlConnection.Close();
 			}
 			catch (System.Exception e)
 			{
@@ -460,11 +466,12 @@ namespace obveza
 				_iConfg.Fields[SMTP_AUTHENTICATE].Value = GetFieldValue("eNORVEDEX", "mail", "mailsmtpauthenticate");
 				_iConfg.Fields[SEND_USERNAME].Value = GetFieldValue("eNORVEDEX", "mail", "mailfromuid");
 				_iConfg.Fields[SEND_PASSWORD].Value = GetFieldValue("eNORVEDEX", "mail", "mailfrompwd");
-				_iConfg.Fields["urn:schemas:mailheader:X-Priority"].Value = this.priorityToSend;
-				_iConfg.Fields["urn:schemas:mailheader:X-MSMail-Priority"].Value = this.priorityToSend;
-				_iConfg.Fields["urn:schemas:mailheader:priority"].Value = 2;
-				_iConfg.Fields["urn:schemas:httpmail:importance"].Value = Convert.ToString((System.Net.Mail.MailPriority)this.priorityToSend);
-				_iConfg.Fields["urn:schemas:httpmail:priority"].Value = 5;
+				_objMail.Fields["urn:schemas:mailheader:X-Priority"].Value = this.priorityToSend;
+				_objMail.Fields["urn:schemas:mailheader:X-MSMail-Priority"].Value = this.priorityToSend;
+				_objMail.Fields["urn:schemas:mailheader:priority"].Value = 2;
+				_objMail.Fields["urn:schemas:httpmail:importance"].Value = Convert.ToString((System.Net.Mail.MailPriority)this.priorityToSend);
+				_objMail.Fields["urn:schemas:httpmail:priority"].Value = 5;
+				_objMail.Fields.Update();
 				// The configuration fields are committed only by Update. It must run before the
 				// configuration is given to the message.
 				_iConfg.Fields.Update();
@@ -491,8 +498,10 @@ namespace obveza
 				// without one.
 				if (!string.IsNullOrEmpty(allegato))
 				{
-					System.Net.Mail.Attachment att = new System.Net.Mail.Attachment(allegato);
-					_objMail.AddAttachment(allegato, null, null);
+					using (System.Net.Mail.Attachment att = new System.Net.Mail.Attachment(allegato))
+					{
+						_objMail.AddAttachment(allegato, null, null);
+					}
 				}
 
 				// SendMail catches its own exceptions and tells whether the message left.
@@ -543,25 +552,27 @@ namespace obveza
 		{
 			try
 			{
-				System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString);
-				_mySqlConnection.Open();
-				System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
-				_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
-				_myCmd.CommandText = procGridName;
-				// The grid procedure is always called with "C" for @tipocontroparte.
-				_myCmd.Parameters.AddWithValue("@tipocontroparte", "C");
-				_myCmd.ExecuteNonQuery();
-				System.Data.OleDb.OleDbDataAdapter _da = new System.Data.OleDb.OleDbDataAdapter(_myCmd);
-				DataSet _ds = new DataSet();
-				_da.Fill(_ds, procGridName);
-				_mySqlConnection.Close();
-				// Unbound first: Mono's grid throws when a bound DataSet is replaced by another.
-				dataGrid.DataSource = null;
-				dataGrid.DataSource = _ds;
-				dataGrid.DataMember = procGridName;
-				// Only the first table of the filled DataSet is counted. On an OleDbException, the
-				// previous total is kept and returned.
-				totaleRecord = _ds.Tables[0].Rows.Count;
+				using (System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString))
+				{
+					_mySqlConnection.Open();
+					System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
+					_myCmd.CommandType = System.Data.CommandType.StoredProcedure;
+					_myCmd.CommandText = procGridName;
+					// The grid procedure is always called with "C" for @tipocontroparte.
+					_myCmd.Parameters.AddWithValue("@tipocontroparte", "C");
+					_myCmd.ExecuteNonQuery();
+					System.Data.OleDb.OleDbDataAdapter _da = new System.Data.OleDb.OleDbDataAdapter(_myCmd);
+					DataSet _ds = new DataSet();
+					_da.Fill(_ds, procGridName);
+					_mySqlConnection.Close();
+					// Unbound first: Mono's grid throws when a bound DataSet is replaced by another.
+					dataGrid.DataSource = null;
+					dataGrid.DataSource = _ds;
+					dataGrid.DataMember = procGridName;
+					// Only the first table of the filled DataSet is counted. On an OleDbException, the
+					// previous total is kept and returned.
+					totaleRecord = _ds.Tables[0].Rows.Count;
+				}
 			}
 			catch (System.Data.OleDb.OleDbException e)
 			{
@@ -616,9 +627,9 @@ namespace obveza
 					columnSelected = this.dataGrid.Columns[e.ColumnIndex].HeaderText;
 					toolFind.Text = "Trova per";
 					toolFind.Enabled = false;
-					// Column 1 is the per-row send button. Search is enabled only for columns
-					// after index 3.
-					if (e.ColumnIndex == 1)
+					// Column 1 is the per-row send button; its header (row -1) sends nothing. Search
+					// is enabled only for columns after index 3.
+					if (e.ColumnIndex == 1 && e.RowIndex >= 0)
 					{
 						if (CheckAllegato())
 						{
@@ -659,20 +670,22 @@ namespace obveza
 
 						if (nomecampoalias != null)
 						{
-							System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString);
-							System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
-							_myCmd.CommandType = System.Data.CommandType.Text;
-							_myCmd.CommandText = updTabella
-																			.Replace("{tabellaset}", tabellaset)
-																			.Replace("{nomecamposet}", _columnName.Replace(_columnName, nomecampoalias))
-																			.Replace("{valorecamposet}", _newValue.Replace("'", "''"))
-																			.Replace("{nomecampowhere}", nomecampowhere)
-																			.Replace("{valorecampowhere}", _columnValue.Replace("'", "''"))
-																			;
+							using (System.Data.OleDb.OleDbConnection _mySqlConnection = new System.Data.OleDb.OleDbConnection(connectionString))
+							{
+								System.Data.OleDb.OleDbCommand _myCmd = _mySqlConnection.CreateCommand();
+								_myCmd.CommandType = System.Data.CommandType.Text;
+								_myCmd.CommandText = updTabella
+																				.Replace("{tabellaset}", tabellaset)
+																				.Replace("{nomecamposet}", _columnName.Replace(_columnName, nomecampoalias))
+																				.Replace("{valorecamposet}", _newValue.Replace("'", "''"))
+																				.Replace("{nomecampowhere}", nomecampowhere)
+																				.Replace("{valorecampowhere}", _columnValue.Replace("'", "''"))
+																				;
 
-							_mySqlConnection.Open();
-							_myCmd.ExecuteNonQuery();
-							_mySqlConnection.Close();
+								_mySqlConnection.Open();
+								_myCmd.ExecuteNonQuery();
+								_mySqlConnection.Close();
+							}
 							toolMessage.Text = "Campo: " + _columnName + " = " + _newValue + " modificato correttamente!";
 						}
 					}

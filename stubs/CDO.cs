@@ -77,14 +77,16 @@ namespace CDO
 
 		/// <summary>
 		/// Delivers to the SMTP server set in the configuration. The message's header fields
-		/// (urn:schemas:mailheader:) go into the mail as headers, and the importance set in the
-		/// configuration is the mail's priority. Sender is a display name here, not a mailbox, so it
+		/// (urn:schemas:mailheader:) go into the mail as headers, and so does its importance
+		/// (urn:schemas:httpmail:importance). Sender is a display name here, not a mailbox, so it
 		/// is not sent.
 		/// </summary>
 		public void Send()
 		{
 			Fields _config = Configuration.Fields;
+			// Mono's MailMessage does not dispose its attachments, which hold their files open.
 			using (MailMessage _mail = new MailMessage())
+			using (_mail.Attachments)
 			{
 				_mail.From = new MailAddress(From);
 				_mail.To.Add(To);
@@ -106,9 +108,9 @@ namespace CDO
 				{
 					_mail.Headers[_field.Key.Substring(MailHeader.Length)] = Convert.ToString(_field.Value.Value);
 				}
-				if (_config.Text("urn:schemas:httpmail:importance") != "")
+				if (Fields.Text("urn:schemas:httpmail:importance") != "")
 				{
-					_mail.Priority = (MailPriority)Enum.Parse(typeof(MailPriority), _config.Text("urn:schemas:httpmail:importance"));
+					_mail.Headers["Importance"] = Fields.Text("urn:schemas:httpmail:importance");
 				}
 				foreach (string _file in attachments)
 				{

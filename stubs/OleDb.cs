@@ -13,7 +13,7 @@ namespace System.Data.OleDb
 		}
 	}
 
-	public class OleDbConnection
+	public class OleDbConnection : IDisposable
 	{
 		internal SqliteConnection sqlite;
 
@@ -34,6 +34,11 @@ namespace System.Data.OleDb
 		public void Close()
 		{
 			sqlite.Close();
+		}
+
+		public void Dispose()
+		{
+			sqlite.Dispose();
 		}
 
 		public OleDbCommand CreateCommand()
@@ -68,17 +73,28 @@ namespace System.Data.OleDb
 
 		public int ExecuteNonQuery()
 		{
-			return Run(() => Build().ExecuteNonQuery());
+			return Run(() =>
+			{
+				using (SqliteCommand _cmd = Build())
+				{
+					return _cmd.ExecuteNonQuery();
+				}
+			});
 		}
 
 		public OleDbDataReader ExecuteReader()
 		{
-			return Run(() => new OleDbDataReader(Build().ExecuteReader()));
+			return Run(() =>
+			{
+				SqliteCommand _cmd = Build();
+				return new OleDbDataReader(_cmd, _cmd.ExecuteReader());
+			});
 		}
 
 		/// <summary>
 		/// A stored procedure runs the SQL saved under its name in the table queries, as Access keeps
-		/// its saved queries in the database file.
+		/// its saved queries in the database file. The caller disposes the command: an undisposed
+		/// one keeps the database file open after its connection is closed.
 		/// </summary>
 		internal SqliteCommand Build()
 		{
@@ -116,10 +132,12 @@ namespace System.Data.OleDb
 
 	public class OleDbDataReader : IDisposable
 	{
+		private SqliteCommand command;
 		private SqliteDataReader reader;
 
-		internal OleDbDataReader(SqliteDataReader _reader)
+		internal OleDbDataReader(SqliteCommand _command, SqliteDataReader _reader)
 		{
+			command = _command;
 			reader = _reader;
 		}
 
@@ -138,6 +156,7 @@ namespace System.Data.OleDb
 		public void Dispose()
 		{
 			reader.Dispose();
+			command.Dispose();
 		}
 	}
 
@@ -152,7 +171,13 @@ namespace System.Data.OleDb
 
 		public int Fill(DataSet dataSet, string srcTable)
 		{
-			return OleDbCommand.Run(() => new SqliteDataAdapter(command.Build()).Fill(dataSet, srcTable));
+			return OleDbCommand.Run(() =>
+			{
+				using (SqliteCommand _cmd = command.Build())
+				{
+					return new SqliteDataAdapter(_cmd).Fill(dataSet, srcTable);
+				}
+			});
 		}
 	}
 }

@@ -87,7 +87,7 @@ namespace obveza.Tests
 				Assert.DoesNotContain("ccn@localhost", mails[0].Substring(0, mails[0].IndexOf("X-RcptTo")));
 				Assert.Contains("Subject: Prima", mails[0]);
 				Assert.Contains("Gentile Lia Blu", mails[0]);
-				Assert.Contains("Priority: urgent", mails[0]);
+				Assert.Contains("Importance: High", mails[0]);
 				Assert.Contains("disposition-notification-to: \"Segreteria\" <segreteria@localhost>", mails[0]);
 				Assert.Contains("filename=circolare.txt", mails[0]);
 				Assert.Contains("Subject: Seconda", mails[1]);

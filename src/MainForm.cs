@@ -627,8 +627,8 @@ namespace obveza
 					columnSelected = this.dataGrid.Columns[e.ColumnIndex].HeaderText;
 					toolFind.Text = "Trova per";
 					toolFind.Enabled = false;
-					// Column 1 is the per-row send button; its header (row -1) sends nothing. Search
-					// is enabled only for columns after index 3.
+					// Column 1 is the per-row send button. Search is enabled only for columns
+					// after index 3.
 					if (e.ColumnIndex == 1 && e.RowIndex >= 0)
 					{
 						if (CheckAllegato())

@@ -890,7 +890,7 @@ namespace obveza
 			this.toolRefresh = new System.Windows.Forms.ToolStripButton();
 			this.toolSelectAll = new System.Windows.Forms.ToolStripButton();
 			this.toolFind = new System.Windows.Forms.ToolStripTextBox();
-			this.toolStripLabel1 = new System.Windows.Forms.ToolStripSeparator();
+			this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
 			this.toolSendmail = new System.Windows.Forms.ToolStripButton();
 			this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
 			this.toolPropGrid = new System.Windows.Forms.ToolStripButton();
@@ -957,7 +957,7 @@ namespace obveza
             this.toolRefresh,
             this.toolSelectAll,
             this.toolFind,
-            this.toolStripLabel1,
+            this.toolStripSeparator2,
             this.toolSendmail,
             this.toolStripSeparator1,
             this.toolPropGrid});
@@ -1000,10 +1000,10 @@ namespace obveza
 			this.toolFind.KeyUp += new System.Windows.Forms.KeyEventHandler(this.toolFind_KeyUp);
 			this.toolFind.Click += new System.EventHandler(this.toolFind_Click);
 			//
-			// toolStripLabel1
+			// toolStripSeparator2
 			//
-			this.toolStripLabel1.Name = "toolStripLabel1";
-			this.toolStripLabel1.Size = new System.Drawing.Size(6, 43);
+			this.toolStripSeparator2.Name = "toolStripSeparator2";
+			this.toolStripSeparator2.Size = new System.Drawing.Size(6, 43);
 			//
 			// toolSendmail
 			//
@@ -1110,7 +1110,7 @@ namespace obveza
 		private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
 		private System.Windows.Forms.ToolStripButton toolSelectAll;
 		private System.Windows.Forms.PropertyGrid propGrid;
-		private System.Windows.Forms.ToolStripSeparator toolStripLabel1;
+		private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
 		private System.Windows.Forms.DataGridView dataGrid;
 		private System.Windows.Forms.ToolStripStatusLabel toolElementiSelezionati;
 		private System.Windows.Forms.ToolStripTextBox toolFind;

@@ -453,19 +453,16 @@ namespace obveza
 				}
 				body = body + cognome_r + " " + nome_r + "\n" + firma + "\n" + indirizzo + " " + localita + "\nP.IVA/C.F.: " + piva + "\n\n\n\n\n\n[Email elaborata dal Software NORVEDEX il " + System.DateTime.Now.ToString() + "]\nwww.studio-posta.example - info@studio-posta.example";
 
-				CDO.Configuration _iConfg;
-				CDO.Message _objMail;
+				CDO.Configuration _iConfig = new CDO.Configuration();
+				CDO.Message _objMail = new CDO.Message();
 
-				_iConfg = new CDO.Configuration();
-				_objMail = new CDO.Message();
-
-				_iConfg.Fields[SMTP_SERVER].Value = GetFieldValue("eNORVEDEX", "mail", "MailHost");
-				_iConfg.Fields[SMTP_SERVER_PORT].Value = GetFieldValue("eNORVEDEX", "mail", "MailPort");
-				_iConfg.Fields[SEND_USING].Value = GetFieldValue("eNORVEDEX", "mail", "mailsendusing");
-				_iConfg.Fields[SMTP_USE_SSL].Value = Convert.ToBoolean(GetFieldValue("eNORVEDEX", "mail", "mailsmtpusessl"));
-				_iConfg.Fields[SMTP_AUTHENTICATE].Value = GetFieldValue("eNORVEDEX", "mail", "mailsmtpauthenticate");
-				_iConfg.Fields[SEND_USERNAME].Value = GetFieldValue("eNORVEDEX", "mail", "mailfromuid");
-				_iConfg.Fields[SEND_PASSWORD].Value = GetFieldValue("eNORVEDEX", "mail", "mailfrompwd");
+				_iConfig.Fields[SMTP_SERVER].Value = GetFieldValue("eNORVEDEX", "mail", "MailHost");
+				_iConfig.Fields[SMTP_SERVER_PORT].Value = GetFieldValue("eNORVEDEX", "mail", "MailPort");
+				_iConfig.Fields[SEND_USING].Value = GetFieldValue("eNORVEDEX", "mail", "mailsendusing");
+				_iConfig.Fields[SMTP_USE_SSL].Value = Convert.ToBoolean(GetFieldValue("eNORVEDEX", "mail", "mailsmtpusessl"));
+				_iConfig.Fields[SMTP_AUTHENTICATE].Value = GetFieldValue("eNORVEDEX", "mail", "mailsmtpauthenticate");
+				_iConfig.Fields[SEND_USERNAME].Value = GetFieldValue("eNORVEDEX", "mail", "mailfromuid");
+				_iConfig.Fields[SEND_PASSWORD].Value = GetFieldValue("eNORVEDEX", "mail", "mailfrompwd");
 				_objMail.Fields["urn:schemas:mailheader:X-Priority"].Value = this.priorityToSend;
 				_objMail.Fields["urn:schemas:mailheader:X-MSMail-Priority"].Value = this.priorityToSend;
 				_objMail.Fields["urn:schemas:mailheader:priority"].Value = 2;
@@ -474,9 +471,9 @@ namespace obveza
 				_objMail.Fields.Update();
 				// The configuration fields are committed only by Update. It must run before the
 				// configuration is given to the message.
-				_iConfg.Fields.Update();
+				_iConfig.Fields.Update();
 
-				_objMail.Configuration = _iConfg;
+				_objMail.Configuration = _iConfig;
 				_objMail.TextBody = body;
 				_objMail.Subject = subject;
 				_objMail.From = _fromAddress.Address;

@@ -154,11 +154,11 @@ namespace obveza
 			{
 				// The longer side is scaled to 100 px and the aspect ratio is kept, truncating
 				// toward zero. For example, 400x300 gives a factor of 0.25 and a 100x75 thumbnail.
-				rapp = (double)100 / (double)w;
+				rapp = 100.0 / w;
 			}
 			else
 			{
-				rapp = (double)100 / (double)h;
+				rapp = 100.0 / h;
 			}
 
 			return new System.Drawing.Size((int)(w * rapp), (int)(h * rapp));
@@ -175,8 +175,7 @@ namespace obveza
 				{
 					System.Drawing.Size _newSize = GetThumbnailSize(_fromFile);
 
-					System.Drawing.Image img = _fromFile.GetThumbnailImage(_newSize.Width, _newSize.Height, null, System.IntPtr.Zero);
-					return img;
+					return _fromFile.GetThumbnailImage(_newSize.Width, _newSize.Height, null, System.IntPtr.Zero);
 				}
 			}
 			catch (System.Exception e)
@@ -443,7 +442,6 @@ namespace obveza
 
 				System.Net.Mail.MailAddress _toAddress = new System.Net.Mail.MailAddress((string)this.dataGrid.Rows[_rowIndex].Cells["E-MAIL"].Value, _nome);
 				string body = "";
-				string subject = oggetto;
 
 				// Placeholders are replaced line by line, and each line ends with "\n". An empty
 				// Righe array leaves only the signature block.
@@ -475,7 +473,7 @@ namespace obveza
 
 				_objMail.Configuration = _iConfig;
 				_objMail.TextBody = body;
-				_objMail.Subject = subject;
+				_objMail.Subject = oggetto;
 				_objMail.From = _fromAddress.Address;
 				_objMail.Sender = _fromAddress.DisplayName;
 				_objMail.To = _toAddress.Address;
@@ -673,7 +671,7 @@ namespace obveza
 								_myCmd.CommandType = System.Data.CommandType.Text;
 								_myCmd.CommandText = updTabella
 																				.Replace("{tabellaset}", tabellaset)
-																				.Replace("{nomecamposet}", _columnName.Replace(_columnName, nomecampoalias))
+																				.Replace("{nomecamposet}", nomecampoalias)
 																				.Replace("{valorecamposet}", _newValue.Replace("'", "''"))
 																				.Replace("{nomecampowhere}", nomecampowhere)
 																				.Replace("{valorecampowhere}", _columnValue.Replace("'", "''"))
@@ -690,7 +688,7 @@ namespace obveza
 			}
 			catch (System.Exception ex)
 			{
-				MessageBox.Show(ex.Message.ToString());
+				MessageBox.Show(ex.Message);
 			}
 		}
 
@@ -846,7 +844,7 @@ namespace obveza
 			else
 			{
 				propGrid.Size = new Size(400, propGrid.Height);
-				this.dataGrid.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right));
+				this.dataGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			}
 			// The grid takes the form width minus the panel width, with a 25 px margin. For
 			// example, a 959 px form with the panel open gives 534.
